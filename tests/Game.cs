@@ -1,0 +1,43 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the game on a fresh install and plays it through the example.</summary>
+public abstract class Game : IDisposable
+{
+    static Game() => SampleScene.AddToBuild();
+
+    readonly TextWriter console = Console.Out;
+    protected readonly StringWriter Printed = new StringWriter();
+
+    protected Game(string culture = "en-US")
+    {
+        Console.SetOut(Printed);
+        CultureInfo.CurrentUICulture = new CultureInfo(culture);
+        PlayerPrefs.DeleteAll();
+        Time.timeScale = 1;
+        SceneManager.LoadScene(0);
+        PlayerLoop.Frame();
+    }
+
+    public void Dispose() => Console.SetOut(console);
+
+    /// <summary>Runs frames until SampleScene has started.</summary>
+    protected static void Open()
+    {
+        while (GameObject.Find("Map") == null) PlayerLoop.Frame();
+        PlayerLoop.Frame();
+    }
+
+    protected static string Do(string command) => Player.Do(command);
+    protected static Transform UI(string path) => Manager._Manager.transform.Find(path);
+    protected static string TextOf(string path) => UI(path).GetComponent<Text>().text;
+    protected static bool Shown(string path) => UI(path).gameObject.activeInHierarchy;
+    protected static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
+}
