@@ -146,18 +146,17 @@ public class HoleCtrl : MonoBehaviour
                 MyTransform.Translate(MoveDirection * Time.deltaTime * Speed);
             }
         }
-        // These checks read MoveDirection.y and position.y, while the limits are on Z; when both x
-        // tests pass the hole moves more than once in one frame.
-        if (MoveDirection.y >= 0)
+        // The limits are on Z; when both x tests pass the hole moves more than once in one frame.
+        if (MoveDirection.z >= 0)
         {
-            if (MyTransform.position.y < MoveLimit.z)
+            if (MyTransform.position.z < MoveLimit.z)
             {
                 MyTransform.Translate(MoveDirection * Time.deltaTime * Speed);
             }
         }
-        if (MoveDirection.y <= 0)
+        if (MoveDirection.z <= 0)
         {
-            if (MyTransform.position.y > MoveLimit.w)
+            if (MyTransform.position.z > MoveLimit.w)
             {
                 MyTransform.Translate(MoveDirection * Time.deltaTime * Speed);
             }

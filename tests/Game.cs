@@ -18,12 +18,12 @@ public abstract class Game : IDisposable
 
     protected Game(string culture = "en-US")
     {
-        Console.SetOut(Printed);
         CultureInfo.CurrentUICulture = new CultureInfo(culture);
-        PlayerPrefs.DeleteAll();
-        Time.timeScale = 1;
         SceneManager.LoadScene(0);
         PlayerLoop.Frame();
+        PlayerPrefs.DeleteAll();
+        Time.timeScale = 1;
+        Console.SetOut(Printed);
     }
 
     public void Dispose() => Console.SetOut(console);

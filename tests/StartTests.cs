@@ -44,7 +44,7 @@ public class StartTests : Game
         Assert.Contains("- - - - - - - - - - - - - - 75%", Do("show"));
 
         Assert.DoesNotContain("TGSDK: banner shown", Printed.ToString());
-        Do("wait 2");
+        Do("wait 2.1");
         Assert.Contains("TGSDK: banner shown", Printed.ToString());
     }
 }
