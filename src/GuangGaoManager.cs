@@ -63,6 +63,12 @@ public class GuangGaoManager : MonoBehaviour
     //播放插屏广告
     void ShowChaPingGuangGao()
     {
+        adType = 0;
+        if (YomobGame.IsReady(YomobGame.INTERSTITIAL) && !PlayerPrefs.HasKey("NoAds"))
+        {
+            YomobGame.MarkPoint("ad_show&ad_position|插屏&is_success|yes");
+            YomobGame.ShowAd(YomobGame.INTERSTITIAL);
+        }
     }
     //广告关闭回调
     // name 广告唯一标识 
@@ -87,8 +93,7 @@ public class GuangGaoManager : MonoBehaviour
     
     public void OnAdClosed(string scene)
     {
-        // adType stays at its last value after the callback, so a later close without a new Show
-        // call repeats the same reward.
+        // Each Show call sets adType first; the interstitial's 0 grants nothing.
         if (adType == 1)
         {
             print("成功获得全部钻石");

@@ -145,6 +145,7 @@ public class Manager : MonoBehaviour
                 PlayerPrefs.SetInt("EnterLevelTime" + PlayerPrefs.GetInt("LevelID"), NowEnterTime);
             }
 
+            _AppsFlyerManager.AF_LogEvent_EnterPart();
             CheckForward._CheckForward.StartCheck();      //使用CheckForward脚本 开始监听地图
         }
 
@@ -193,6 +194,7 @@ public class Manager : MonoBehaviour
         else
         {
             _BallCtrl.Die();
+            _AppsFlyerManager.AF_LogEvent_DiePart();
             _DownCheck.Die();           //失败函数
             _HoleCtrl.Die();
             ShowDieMask();              //失败遮罩
@@ -247,8 +249,7 @@ public class Manager : MonoBehaviour
         else
         {
             HpButton.SetActive(false);
-            // BuyHpButton stays hidden in both branches.
-            BuyHpButton.SetActive(false);
+            BuyHpButton.SetActive(true);
         }
         TimeGoBack_Image();
         // Queues 5 ticks at 1 to 5 seconds, matching the 5-second bar; the fifth reaches 0 and
@@ -372,12 +373,11 @@ public class Manager : MonoBehaviour
 
             if (IsTaptic)
             {
-                // Reloaded text is always English, even when IsChinese is set.
-                TaptipButtonText.text = "VIBRATION : ON";
+                TaptipButtonText.text = IsChinese ? "震动 : 开" : "VIBRATION : ON";
             }
             else 
             {
-                TaptipButtonText.text = "VIBRATION : OFF";
+                TaptipButtonText.text = IsChinese ? "震动 : 关" : "VIBRATION : OFF";
             }
         }
     }

@@ -35,6 +35,21 @@ public abstract class Game : IDisposable
         PlayerLoop.Frame();
     }
 
+    /// <summary>Starts a run and steps aside until a block reaches the runner.</summary>
+    protected static void Crash()
+    {
+        Do("click StartPanel/StartButton");
+        Do("key LeftArrow 0.5");
+        Until(() => !Manager._Manager.IsStart);
+    }
+
+    /// <summary>Runs frames until the condition holds, for 30 s at most.</summary>
+    protected static void Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 30 * 80 && !condition(); i++) PlayerLoop.Frame();
+        Assert.True(condition());
+    }
+
     protected static string Do(string command) => Player.Do(command);
     protected static Transform UI(string path) => Manager._Manager.transform.Find(path);
     protected static string TextOf(string path) => UI(path).GetComponent<Text>().text;
