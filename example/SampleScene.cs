@@ -229,7 +229,7 @@ public static class SampleScene
         spin.autoPlay = true;
         Hidden(Make(hole.transform, "SuckEffect"));
         Make(hole.transform, "AddScoreTipPos", 0, 10, 0);
-        var downCheck = Sized(Make(hole.transform, "DownCheck", 0, -16, 0), 1, 15, 1.6f);
+        var downCheck = Sized(Make(hole.transform, "DownCheck", 0, -16, 0), 1.6f, 15, 1.6f);
         downCheck.tag = "DownCheck";
         Add<BoxCollider>(downCheck).isTrigger = true;
         Add<DownCheck>(downCheck).AddScoreTipPrefab = addScoreTip;

@@ -169,12 +169,13 @@ public class SkinManager : MonoBehaviour
             ChooseBallSkin(PlayerPrefs.GetInt("NowBallID"));
         }
 
-        // The scenery cycles every 15 levels in groups of three: 1–3 city, 4–6 desert, 7–9 water,
-        // 10–12 box, 13, 14 and 0 forest. For example, LevelID 17 gives 2, which is city.
+        // The scenery cycles every 15 levels in groups of three, as RewardLevel's reward maps do:
+        // 1–3 forest, 4–6 desert, 7–9 water, 10–12 box, 13, 14 and 0 city. For example, LevelID 17
+        // gives 2, which is forest.
         int RandEnvironmentID = PlayerPrefs.GetInt("LevelID") % 15;
         if (RandEnvironmentID == 1 || RandEnvironmentID == 2 || RandEnvironmentID == 3)
         {
-            ChooseEnvironmentSkin(4);
+            ChooseEnvironmentSkin(2);
         }
 
         else if (RandEnvironmentID == 4 || RandEnvironmentID == 5 || RandEnvironmentID == 6)
@@ -194,7 +195,7 @@ public class SkinManager : MonoBehaviour
 
         else if (RandEnvironmentID == 13 || RandEnvironmentID == 14 || RandEnvironmentID == 0)
         {
-            ChooseEnvironmentSkin(2);
+            ChooseEnvironmentSkin(4);
         }
     }
 
