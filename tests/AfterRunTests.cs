@@ -250,9 +250,7 @@ public class AfterRunTests : Game
         Assert.False(PlayerPrefs.HasKey("PartOrder0"));
         var old = Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetInt("OldPart" + i)).ToArray();
         Assert.Equal(order, string.Join(",", old));
-        Do("click WinPanel/NextButton");
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SampleScene");
-        Open();
+        Reload();
         Assert.Equal(102, PlayerPrefs.GetInt("LevelID"));
         Assert.DoesNotContain(Enumerable.Range(0, 5).Select(i => PlayerPrefs.GetInt("PartOrder" + i)), old.Contains);
     }

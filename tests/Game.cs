@@ -35,6 +35,13 @@ public abstract class Game : IDisposable
         PlayerLoop.Frame();
     }
 
+    protected static void Reload()
+    {
+        SceneManager.LoadScene("SampleScene");
+        PlayerLoop.Frame();
+        PlayerLoop.Frame();
+    }
+
     /// <summary>Starts a run and steps aside until a block reaches the runner.</summary>
     protected static void Crash()
     {
