@@ -304,7 +304,7 @@ public static class SampleScene
         for (int i = 0; i < 16; i++)
         {
             float angle = i * Mathf.Deg2Rad * 360 / 16;
-            Make(tip.transform, "MovePos/" + i, 200 * System.MathF.Sin(angle), 100 * System.MathF.Sin(2 * angle));
+            Make(tip.transform, "MovePos/" + i, 200 * System.MathF.Cos(angle), 100 * System.MathF.Sin(angle));
         }
         Add<NewPlayerTip>(tip);
 
