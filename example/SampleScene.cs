@@ -303,7 +303,7 @@ public static class SampleScene
         At("StartPanel/NewPlayerTip/Finger");
         for (int i = 0; i < 16; i++)
         {
-            float angle = i * Mathf.Deg2Rad * 360 / 16;
+            float angle = i * System.MathF.PI / 8;
             Make(tip.transform, "MovePos/" + i, 200 * System.MathF.Cos(angle), 100 * System.MathF.Sin(angle));
         }
         Add<NewPlayerTip>(tip);

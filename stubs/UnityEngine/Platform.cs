@@ -69,7 +69,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { UpArrow, DownArrow, LeftArrow, RightArrow, Space }
-    public enum TouchPhase { Began, Moved, Stationary, Ended }
+    public enum TouchPhase { Moved, Ended }
 
     public struct Touch
     {

@@ -17,8 +17,8 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Vector3 localEulerAngles { get => localAngles; set => localAngles = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Quaternion rotation => parent == null ? Quaternion.Euler(localAngles) : parent.rotation * Quaternion.Euler(localAngles);
-        public Vector3 lossyScale => parent == null ? localScl : Vector3.Scale(parent.lossyScale, localScl);
+        internal Quaternion rotation => parent == null ? Quaternion.Euler(localAngles) : Quaternion.Multiply(parent.rotation, Quaternion.Euler(localAngles));
+        internal Vector3 lossyScale => parent == null ? localScl : Vector3.Scale(parent.lossyScale, localScl);
 
         public Vector3 position
         {
@@ -29,26 +29,26 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => parent == null ? localAngles : rotation.eulerAngles;
-            set => localAngles = parent == null ? value : (Quaternion.Inverse(parent.rotation) * Quaternion.Euler(value)).eulerAngles;
+            set => localAngles = parent == null ? value : Quaternion.Multiply(Quaternion.Inverse(parent.rotation), Quaternion.Euler(value)).eulerAngles;
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        internal Vector3 TransformPoint(Vector3 point)
         {
-            var inParent = localPos + Quaternion.Euler(localAngles) * Vector3.Scale(localScl, point);
+            var inParent = localPos + Quaternion.Rotate(Quaternion.Euler(localAngles), Vector3.Scale(localScl, point));
             return parent == null ? inParent : parent.TransformPoint(inParent);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             var inParent = parent == null ? point : parent.InverseTransformPoint(point);
-            var p = Quaternion.Inverse(Quaternion.Euler(localAngles)) * (inParent - localPos);
+            var p = Quaternion.Rotate(Quaternion.Inverse(Quaternion.Euler(localAngles)), inParent - localPos);
             return new Vector3(Divide(p.x, localScl.x), Divide(p.y, localScl.y), Divide(p.z, localScl.z));
         }
 
         static float Divide(float a, float b) => b == 0 ? 0 : a / b;
 
         /// <summary>Moves along the object's own axes.</summary>
-        public void Translate(Vector3 translation) => position += rotation * translation;
+        public void Translate(Vector3 translation) => position += Quaternion.Rotate(rotation, translation);
 
         /// <summary>A child by name or path; inactive children are found too.</summary>
         public Transform Find(string path)
