@@ -57,6 +57,11 @@ public class PlayTests : Game
         Open();
         Do("click StartPanel/StartButton");
         var start = Hole.position;
+        Do("key LeftArrow 0.05");
+        // Inside the Z limits each passing check moves it: the x <= 0 one and both z ones.
+        Assert.Equal(start.x - 3 * 8 * 0.05f, Hole.position.x, 2);
+        Assert.Equal(start.z, Hole.position.z, 3);
+        start = Hole.position;
         Do("drag -1 1 0.1");
         var lifted = Hole.position;
         Assert.True(lifted.x < start.x && lifted.z > start.z);

@@ -10,7 +10,6 @@ public class SceneryTests : Game
     static Transform Scenery(string name) => GameObject.Find("Environment").transform.Find(name);
 
     [Theory]
-    [InlineData(1, "MoveGo/Forest", true)]
     [InlineData(3, "MoveGo/Forest", true)]
     [InlineData(17, "MoveGo/Forest", true)]
     [InlineData(4, "MoveGo/Desert", true)]

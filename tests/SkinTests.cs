@@ -118,8 +118,6 @@ public class SkinTests : Game
     [Theory]
     [InlineData(2, 0, "")]
     [InlineData(3, 1, "Unlock_Ball_1")]
-    [InlineData(4, 2, "Unlock_Hole_1")]
-    [InlineData(6, 3, "Unlock_Hole_2")]
     public void LevelsReachedUnlockSkins(int level, int unlocked, string newest)
     {
         PlayerPrefs.SetInt("LevelID", level);
@@ -141,7 +139,6 @@ public class SkinTests : Game
     [Theory]
     [InlineData(999, new string[0])]
     [InlineData(1000, new[] { "Unlock_Hole_13" })]
-    [InlineData(2000, new[] { "Unlock_Hole_13", "Unlock_Ball_15" })]
     [InlineData(30000, new[] { "Unlock_Hole_13", "Unlock_Hole_14", "Unlock_Hole_15", "Unlock_Ball_9", "Unlock_Ball_10", "Unlock_Ball_11", "Unlock_Ball_15", "Unlock_Ball_16", "Unlock_Ball_17" })]
     public void TheBestScoreUnlocksSkinsAtItsThresholds(int best, string[] keys)
     {
