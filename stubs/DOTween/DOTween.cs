@@ -54,7 +54,11 @@ namespace DG.Tweening
             else if (loopType == LoopType.Incremental) (from, to) = (to, to + (to - from));
         }
 
-        void Apply(Vector3 value) => setter(Vector3.Scale(value, axes) + getter() - Vector3.Scale(getter(), axes));
+        void Apply(Vector3 value)
+        {
+            var current = getter();
+            setter(Vector3.Scale(value, axes) + current - Vector3.Scale(current, axes));
+        }
 
         float Eased(float t)
         {
