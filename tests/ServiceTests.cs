@@ -166,6 +166,7 @@ public class ServiceTests : Game
         var lines = example.StandardOutput.ReadToEnd().Split('\n');
         example.WaitForExit();
         Assert.Contains("FB: init", lines);
+        Assert.Contains("YomobGame: mark start_game", lines);
         Assert.Contains("Initialize the Facebook SDK", lines);
         Assert.Equal(2, lines.Count(l => l == "打开评价窗口"));
         Assert.Equal(1, lines.Count(l => l == "AppStore: review requested"));
