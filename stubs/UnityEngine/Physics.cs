@@ -24,15 +24,18 @@ namespace UnityEngine
     {
         public bool isTrigger;
         internal virtual bool IsSphere => false;
-        internal Vector3 HalfSize
+
+        /// <summary>The world shape: centre and half size from the transform, radius the largest half.</summary>
+        internal Physics.Shape Shape
         {
             get
             {
                 var s = transform.lossyScale;
-                return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)) / 2;
+                var half = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)) / 2;
+                return new Physics.Shape(transform.position, half, IsSphere);
             }
         }
-        internal float Radius => Math.Max(HalfSize.x, Math.Max(HalfSize.y, HalfSize.z));
+
         internal Rigidbody attachedRigidbody
         {
             get
@@ -61,6 +64,20 @@ namespace UnityEngine
         static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
+        internal readonly struct Shape
+        {
+            public readonly Vector3 centre, half;
+            public readonly float radius;
+            public readonly bool sphere;
+            public Shape(Vector3 centre, Vector3 half, bool sphere)
+            {
+                this.centre = centre;
+                this.half = half;
+                this.sphere = sphere;
+                radius = Math.Max(half.x, Math.Max(half.y, half.z));
+            }
+        }
+
         static IEnumerable<Collider> Live() => Object.FindObjectsOfType<Collider>().Where(c => c.enabled);
 
         internal static void Clear() => touching.Clear();
@@ -73,10 +90,11 @@ namespace UnityEngine
                 body.transform.position += body.velocity * dt;
             }
             var colliders = Live().ToArray();
+            var shapes = colliders.Select(c => c.Shape).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
-                    if (Overlap(colliders[i], colliders[j])) now.Add((colliders[i], colliders[j]));
+                    if (Overlap(shapes[i], shapes[j])) now.Add((colliders[i], colliders[j]));
             var colliderSet = new HashSet<Collider>(colliders);
             foreach (var pair in touching.Where(p => !now.Contains(p) && colliderSet.Contains(p.Item1) && colliderSet.Contains(p.Item2)).ToList())
                 Send(pair.Item1, pair.Item2, false);
@@ -100,30 +118,31 @@ namespace UnityEngine
             }
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap(Shape a, Shape b)
         {
-            if (a.IsSphere && b.IsSphere) return Vector3.Distance(a.transform.position, b.transform.position) < a.Radius + b.Radius;
-            if (a.IsSphere) return SphereBox(a.transform.position, a.Radius, b.transform.position, b.HalfSize);
-            if (b.IsSphere) return SphereBox(b.transform.position, b.Radius, a.transform.position, a.HalfSize);
-            return BoxBox(a.transform.position, a.HalfSize, b.transform.position, b.HalfSize);
+            if (a.sphere && b.sphere) return Vector3.Distance(a.centre, b.centre) < a.radius + b.radius;
+            if (a.sphere || b.sphere)
+            {
+                var (ball, box) = a.sphere ? (a, b) : (b, a);
+                var nearest = new Vector3(Mathf.Clamp(ball.centre.x, box.centre.x - box.half.x, box.centre.x + box.half.x),
+                    Mathf.Clamp(ball.centre.y, box.centre.y - box.half.y, box.centre.y + box.half.y),
+                    Mathf.Clamp(ball.centre.z, box.centre.z - box.half.z, box.centre.z + box.half.z));
+                return Vector3.Distance(ball.centre, nearest) < ball.radius;
+            }
+            return Math.Abs(a.centre.x - b.centre.x) < a.half.x + b.half.x && Math.Abs(a.centre.y - b.centre.y) < a.half.y + b.half.y
+                && Math.Abs(a.centre.z - b.centre.z) < a.half.z + b.half.z;
         }
 
-        static bool BoxBox(Vector3 c1, Vector3 h1, Vector3 c2, Vector3 h2) =>
-            Math.Abs(c1.x - c2.x) < h1.x + h2.x && Math.Abs(c1.y - c2.y) < h1.y + h2.y && Math.Abs(c1.z - c2.z) < h1.z + h2.z;
-
-        static bool SphereBox(Vector3 centre, float radius, Vector3 box, Vector3 half)
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
-            var nearest = new Vector3(Mathf.Clamp(centre.x, box.x - half.x, box.x + half.x),
-                Mathf.Clamp(centre.y, box.y - half.y, box.y + half.y), Mathf.Clamp(centre.z, box.z - half.z, box.z + half.z));
-            return Vector3.Distance(centre, nearest) < radius;
+            var query = new Shape(position, new Vector3(radius, radius, radius), true);
+            return Live().Where(c => Overlap(query, c.Shape)).ToArray();
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius) =>
-            Live().Where(c => c.IsSphere ? Vector3.Distance(position, c.transform.position) < radius + c.Radius
-                : SphereBox(position, radius, c.transform.position, c.HalfSize)).ToArray();
-
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask) =>
-            Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 &&
-                (c.IsSphere ? SphereBox(c.transform.position, c.Radius, center, halfExtents) : BoxBox(center, halfExtents, c.transform.position, c.HalfSize))).ToArray();
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask)
+        {
+            var query = new Shape(center, halfExtents, false);
+            return Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Overlap(query, c.Shape)).ToArray();
+        }
     }
 }
