@@ -154,23 +154,31 @@ public class ServiceTests : Game
     public void TheExampleStartsServicesAndRatesOnlyOnce()
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
-        var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "example.dll"))
+        string[] Run(string commands)
         {
-            WorkingDirectory = folder,
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-        };
-        using var example = Process.Start(start);
-        example.StandardInput.Write("wait 1\nclick StartPanel/SetButton\nclick StartPanel/SetPanel/RateButton\nclick StartPanel/SetPanel/RateButton\n");
-        example.StandardInput.Close();
-        var lines = example.StandardOutput.ReadToEnd().Split('\n');
-        example.WaitForExit();
+            var start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "example.dll"))
+            {
+                WorkingDirectory = folder,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            using var example = Process.Start(start);
+            example.StandardInput.Write(commands);
+            example.StandardInput.Close();
+            var output = example.StandardOutput.ReadToEnd().Split('\n');
+            example.WaitForExit();
+            return output;
+        }
+        var lines = Run("wait 1\nclick StartPanel/SetButton\nclick StartPanel/SetPanel/RateButton\nclick StartPanel/SetPanel/RateButton\nclick StartPanel/SetPanel/TapticButton\n");
         Assert.Contains("FB: init", lines);
         Assert.Contains("YomobGame: mark start_game", lines);
         Assert.Contains("Initialize the Facebook SDK", lines);
         Assert.Equal(2, lines.Count(l => l == "打开评价窗口"));
         Assert.Equal(1, lines.Count(l => l == "AppStore: review requested"));
         Assert.Contains("GoedAppStore\ti\t1", File.ReadAllLines(Path.Combine(folder, "PlayerPrefs.txt")));
+        var again = Run("wait 1\nclick StartPanel/SetButton\nshow\n");
+        Assert.Contains("Canvas/StartPanel/SetPanel/TapticButton/Text: VIBRATION : OFF", again);
+        Assert.Contains("Canvas/StartPanel/HP/Text: 1", again);
         Directory.Delete(folder, true);
     }
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
             {
                 var parts = line.Split('\t');
                 if (parts.Length != 3) continue;
-                values[parts[0]] = parts[1] == "i" ? int.Parse(parts[2], CultureInfo.InvariantCulture) : float.Parse(parts[2], CultureInfo.InvariantCulture);
+                values[parts[0]] = parts[1] == "i" ? (object)int.Parse(parts[2], CultureInfo.InvariantCulture) : float.Parse(parts[2], CultureInfo.InvariantCulture);
             }
         }
 
