@@ -93,7 +93,8 @@ public class GuangGaoManager : MonoBehaviour
     
     public void OnAdClosed(string scene)
     {
-        // Each Show call sets adType first; the interstitial's 0 grants nothing.
+        // Each Show call sets adType first and each close clears it, so a close grants at most once;
+        // the interstitial's 0 grants nothing.
         if (adType == 1)
         {
             print("成功获得全部钻石");
@@ -105,6 +106,7 @@ public class GuangGaoManager : MonoBehaviour
             print("复活成功");
             Manager._Manager.ReStart();
         }
+        adType = 0;
     }
 
     //播放激励广告

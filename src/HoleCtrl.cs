@@ -293,8 +293,10 @@ public class HoleCtrl : MonoBehaviour
     public void ReStart()
     {
         MyTransform.position = FirstPos;
+        // The meter is still held after a revive, so only the difference to the saved value is
+        // added.
         if (PlayerPrefs.HasKey("BigFill"))
-            CountBigFill(PlayerPrefs.GetFloat("BigFill"));
+            CountBigFill(PlayerPrefs.GetFloat("BigFill") - BigFillAmount);
     }
 
     //改变范围限制

@@ -158,10 +158,11 @@ public class Manager : MonoBehaviour
         _BallCtrl.ReStart();
         _HoleCtrl.ReStart();
         _DownCheck.ReStart();
-        // Cancels every pending countdown tick, otherwise a queued tick could reload the scene
-        // after the revive.
+        // Cancels every pending countdown tick and the No Thanks button, otherwise a queued tick
+        // could reload the scene after the revive.
         CancelInvoke("TimeGoBack_Text");
-        TimeGoBackImage.DOKill();         //倒计时时间条动画清除
+        CancelInvoke("ShowNoThanksButton");
+        TimeGoBackImage.transform.DOKill();         //倒计时时间条动画清除
         GoBackTime = 5;
         DiePanel.SetActive(false);
         NoThanksButton.SetActive(false);

@@ -152,7 +152,7 @@ public class RewardLevel : MonoBehaviour
         yield return new WaitForSeconds(Delay);
         if (CardID == ChoosedCardID)
         {
-            Cards[CardID].Find("Outline").GetComponent<Image>().color = new Color(7, 255, 0, 255);
+            Cards[CardID].Find("Outline").GetComponent<Image>().color = new Color32(7, 255, 0, 255);
             Cards[CardID].Find("Text").gameObject.SetActive(true);
         }
         else

@@ -72,9 +72,12 @@ public class AfterRunTests : Game
     {
         Open();
         Crash();
+        float meter = Get<Image>("Hole/Canvas/BigSign").fillAmount;
+        Assert.True(meter > 0);
         Do("wait 3.1");
         Assert.Equal("4", TextOf("DiePanel/TimeGoBack/Number"));
         Do("click DiePanel/RestartButtons/HPButton");
+        Assert.Equal(meter, Get<Image>("Hole/Canvas/BigSign").fillAmount);
         Assert.Equal("0", TextOf("StartPanel/HP/Text"));
         Assert.Equal("0", TextOf("DiePanel/RestartButtons/HPButton/HP/Text"));
         Assert.Equal(0, PlayerPrefs.GetInt("HP"));

@@ -57,7 +57,7 @@ public class RewardLevelTests : Game
         Do("wait 0.6");
         Assert.True(Shown("RewardPanel/1/Text"));
         Assert.False(Shown("RewardPanel/0/Text"));
-        Assert.Equal(255, UI("RewardPanel/1/Outline").GetComponent<Image>().color.g);
+        Assert.Equal(1, UI("RewardPanel/1/Outline").GetComponent<Image>().color.g);
         Do("wait 0.7");
         Assert.True(Shown("RewardPanel/0/Text") && Shown("RewardPanel/2/Text"));
         Assert.False(UI("RewardPanel/0").GetComponent<Button>().enabled);

@@ -63,6 +63,7 @@ public class ServiceTests : Game
         Assert.Equal(1, PlayerPrefs.GetInt("HP"));
         Do("wait 3.1");
         Assert.True(Manager._Manager.IsStart);
+        Manager._Manager.GetComponent<GuangGaoManager>().OnAdClosed(YomobGame.VIDEO);
         Manager._Manager.GetComponent<GuangGaoManager>().ChaPingAddUpCount(3);
         Assert.Equal(1, Count("mark restart_game"));
         Assert.Equal("4", TextOf("DiePanel/TimeGoBack/Number"));
