@@ -133,7 +133,7 @@ public class BallCtrl : MonoBehaviour {
     }
 
     //准备检测移动次数
-    public void RedayCheckEnterTime()
+    public void ReadyCheckEnterTime()
     {
         // Must run after MapCtrl has filled AllBornedPart, because CheckEnterTime indexes these
         // arrays with NowPartID.
@@ -155,7 +155,7 @@ public class BallCtrl : MonoBehaviour {
     private void CheckEnterTime()
     {
         string PartID = GetPartID();       
-        // Each spawned part counts at most one entry per RedayCheckEnterTime call, however often
+        // Each spawned part counts at most one entry per ReadyCheckEnterTime call, however often
         // it is checked.
         if (CanCheckEnterTime[NowPartID])
         {
@@ -170,19 +170,19 @@ public class BallCtrl : MonoBehaviour {
     {
         // The current part is the spawned part whose pivot is nearest the ball, so it depends on
         // where the part pivots are placed.
-        float[] AllDistence = new float[_MapCtrl.AllBornedPart.Count];
+        float[] AllPartDistence = new float[_MapCtrl.AllBornedPart.Count];
         for (int i = 0; i < _MapCtrl.AllBornedPart.Count; i++)
         {
-            AllDistence[i] = Vector3.Distance(_MapCtrl.AllBornedPart[i].transform.position, MyTransform.position);
+            AllPartDistence[i] = Vector3.Distance(_MapCtrl.AllBornedPart[i].transform.position, MyTransform.position);
         }
-        float FinalDistence = Mathf.Min(AllDistence);
+        float FinalDistence = Mathf.Min(AllPartDistence);
 
         string PartName = string.Empty;
         for (int i = 0; i < _MapCtrl.AllBornedPart.Count; i++)
         {
             // Ties go to the lowest index. With no spawned parts, PartName stays empty and the
             // Remove below throws.
-            if (Mathf.Approximately(AllDistence[i], FinalDistence))
+            if (Mathf.Approximately(AllPartDistence[i], FinalDistence))
             {
                 PartName = _MapCtrl.AllBornedPart[i].name;
                 NowPartID = i;
@@ -204,8 +204,7 @@ public class BallCtrl : MonoBehaviour {
             }
             if (other.CompareTag("TriggerRigidbody"))
             {
-                // StarMove is the name as declared on TriggerRigidbody.
-                other.GetComponent<TriggerRigidbody>().StarMove();
+                other.GetComponent<TriggerRigidbody>().StartMove();
             }
         }
     }

@@ -158,7 +158,7 @@ public class GuangGaoManager : MonoBehaviour
     }
 
     //关闭Banner广告
-    public void ColseBanner()
+    public void CloseBanner()
     {
         print("关闭Banner广告");
         Together.TGSDK.CloseBanner("YOUR_BANNER_AD_SCENE_ID");

@@ -28,7 +28,7 @@ public class Manager : MonoBehaviour
     GameObject StartPanel;                  //开始界面
     [HideInInspector]
     public bool IsTaptic = true;            //是否震动
-    Text TaptipButtonText;                  //震动按钮Text
+    Text TapticButtonText;                  //震动按钮Text
 
     //游戏界面相关
     GameObject GamePanel;                   //游戏界面
@@ -76,7 +76,7 @@ public class Manager : MonoBehaviour
         _AppsFlyerManager = GetComponent<AppsFlyerManager>();
         //控件对象命名
         StartPanel = transform.Find("StartPanel").gameObject;
-        TaptipButtonText = StartPanel.transform.Find("SetPanel/TapticButton/Text").GetComponent<Text>();
+        TapticButtonText = StartPanel.transform.Find("SetPanel/TapticButton/Text").GetComponent<Text>();
         GamePanel = transform.Find("GamePanel").gameObject;
         WinPanel = transform.Find("WinPanel").gameObject;
         DiePanel = transform.Find("DiePanel").gameObject;
@@ -336,11 +336,11 @@ public class Manager : MonoBehaviour
         {
             if (IsChinese)
             {
-                TaptipButtonText.text = "震动 : 开";
+                TapticButtonText.text = "震动 : 开";
             }
             else
             {
-                TaptipButtonText.text = "VIBRATION : ON";
+                TapticButtonText.text = "VIBRATION : ON";
             }
 
             PlayerPrefs.SetInt("Tiptic", 1);
@@ -349,11 +349,11 @@ public class Manager : MonoBehaviour
         {
             if (IsChinese)
             {
-                TaptipButtonText.text = "震动 : 关";
+                TapticButtonText.text = "震动 : 关";
             }
             else
             {
-                TaptipButtonText.text = "VIBRATION : OFF";
+                TapticButtonText.text = "VIBRATION : OFF";
             }
             PlayerPrefs.SetInt("Tiptic", 2);
         }
@@ -374,11 +374,11 @@ public class Manager : MonoBehaviour
 
             if (IsTaptic)
             {
-                TaptipButtonText.text = IsChinese ? "震动 : 开" : "VIBRATION : ON";
+                TapticButtonText.text = IsChinese ? "震动 : 开" : "VIBRATION : ON";
             }
             else 
             {
-                TaptipButtonText.text = IsChinese ? "震动 : 关" : "VIBRATION : OFF";
+                TapticButtonText.text = IsChinese ? "震动 : 关" : "VIBRATION : OFF";
             }
         }
     }

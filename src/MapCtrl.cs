@@ -82,7 +82,7 @@ public class MapCtrl : MonoBehaviour
             BornDistenceTip();
         }
         ChangeColor();
-        _BallCtrl.Invoke("RedayCheckEnterTime", 0.1f);
+        _BallCtrl.Invoke("ReadyCheckEnterTime", 0.1f);
     }
 
     void Update()

@@ -8,7 +8,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
     private GuangGaoManager _GuangGaoManager;
     private IStoreController mStoreController;//苹果or安卓的购物控制器
     private IExtensionProvider mExtensionProvider;//后台返回的苹果or安卓状态
-    string consumeable = "no_ad_4.99";
+    string NoAds = "no_ad_4.99";
     string AddLifes = "Lifes_0.99";
     private ConfigurationBuilder builder;
 
@@ -30,7 +30,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
         }
         // ConfigurationBuilder是一个商店的配置器
         builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-        builder.AddProduct(consumeable, ProductType.NonConsumable); //添加一个商品 第二个参数表示的是商品类型
+        builder.AddProduct(NoAds, ProductType.NonConsumable); //添加一个商品 第二个参数表示的是商品类型
         builder.AddProduct(AddLifes, ProductType.Consumable);
         UnityPurchasing.Initialize(this, builder); //将当前类和配置作为参数调用 初始化方法
     }
@@ -41,9 +41,9 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
         if (IsInitialized())
         {
             Product product = null;
-            if (BuyID == consumeable)
+            if (BuyID == NoAds)
             {
-                product = mStoreController.products.WithID(consumeable);   //根据ID在购物控制器中寻找订单
+                product = mStoreController.products.WithID(NoAds);   //根据ID在购物控制器中寻找订单
             }
             if (BuyID == AddLifes)
             {
@@ -109,7 +109,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
     //当商品购买成功的时候调用
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
-        if (String.Equals(e.purchasedProduct.definition.id, consumeable, StringComparison.Ordinal))
+        if (String.Equals(e.purchasedProduct.definition.id, NoAds, StringComparison.Ordinal))
         {
             Debug.Log("价格:" + e.purchasedProduct.metadata.localizedPriceString);  //打印送去验证的价格
             Debug.Log(e.purchasedProduct.metadata.localizedTitle + e.purchasedProduct.metadata.localizedDescription);//打印商品标题和商品描述
@@ -118,7 +118,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
             Debug.Log("商品的id号:" + e.purchasedProduct.transactionID);//商品的id号不是后台的id号  和订单交易号独立 
             Debug.Log("购买成功");
             PlayerPrefs.SetInt("NoAds", 100);
-            _GuangGaoManager.ColseBanner();
+            _GuangGaoManager.CloseBanner();
         }
 
         if (String.Equals(e.purchasedProduct.definition.id, AddLifes, StringComparison.Ordinal))

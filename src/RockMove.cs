@@ -11,11 +11,11 @@ public class RockMove : MonoBehaviour
 
     private MapCtrl _MapCtrl;
 
-    private Transform RocksPanert;
+    private Transform RocksParent;
 
     void Start()
     {
-        RocksPanert = GameObject.Find("Environment/MoveGo").transform;
+        RocksParent = GameObject.Find("Environment/MoveGo").transform;
         _MapCtrl = GameObject.Find("Map").GetComponent<MapCtrl>();
 
         // The array is always allocated, but it is filled only outside reward levels. In a reward
@@ -44,7 +44,7 @@ public class RockMove : MonoBehaviour
     {
         // Moves the whole rock parent at 0.8 of the map speed, so the rocks drift a little slower
         // than the map.
-        RocksPanert.Translate(Vector3.back * _MapCtrl.Speed * 0.8f * Time.deltaTime);
+        RocksParent.Translate(Vector3.back * _MapCtrl.Speed * 0.8f * Time.deltaTime);
 
         for (int i = 0; i < BornedRocks.Length; i++)
         {
@@ -77,7 +77,7 @@ public class RockMove : MonoBehaviour
             // Picks a random prefab, then a random scale from 0.6 to 1 and a random yaw.
             // AllRockPrefabs must not be empty.
             GameObject RockGo = Instantiate(AllRockPrefabs[Random.Range(0, AllRockPrefabs.Length)]);
-            RockGo.transform.SetParent(RocksPanert);
+            RockGo.transform.SetParent(RocksParent);
             RockGo.transform.localPosition = SetRockPos();
 
             float RandScale = Random.Range(0.6f, 1f);

@@ -45,12 +45,12 @@ public class SkinManager : MonoBehaviour
 
         //----------------------小球界面--------------------
 
-        PlayerFirstModes = GameObject.Find("Ball").transform.GetChild(0).gameObject;
-        for (int i = 0; i < PlayerModes.Length; i++)
+        PlayerFirstModel = GameObject.Find("Ball").transform.GetChild(0).gameObject;
+        for (int i = 0; i < PlayerModels.Length; i++)
         {
-            // Child 0 is the first player model, children 1 to 9 are PlayerModes, 10 is the horse
+            // Child 0 is the first player model, children 1 to 9 are PlayerModels, 10 is the horse
             // and 11 is the ball. The order of the Ball children must match these indices.
-            PlayerModes[i] = GameObject.Find("Ball").transform.GetChild(i + 1).gameObject;
+            PlayerModels[i] = GameObject.Find("Ball").transform.GetChild(i + 1).gameObject;
         }
         HorseModel = GameObject.Find("Ball").transform.GetChild(10).gameObject;
         BallModel = GameObject.Find("Ball").transform.GetChild(11).gameObject; //小球
@@ -60,10 +60,10 @@ public class SkinManager : MonoBehaviour
             PlayerMat[i] = GameObject.Find("Ball/Player/SkinRender" + i.ToString()).GetComponent<SkinnedMeshRenderer>();
         }
 
-        // Character button indices run as material skins first, then the nine PlayerModes and then
-        // two more. ChooseBallSkin maps 18 to 26 onto PlayerModes, 27 onto the horse and 28 onto
+        // Character button indices run as material skins first, then the nine PlayerModels and then
+        // two more. ChooseBallSkin maps 18 to 26 onto PlayerModels, 27 onto the horse and 28 onto
         // the ball, so the buttons under the panel must follow this order.
-        AllBallButtons = new Transform[AllBallSkins.Length + PlayerModes.Length + 2];
+        AllBallButtons = new Transform[AllBallSkins.Length + PlayerModels.Length + 2];
         for (int i = 0; i < AllBallButtons.Length; i++)
         {
             AllBallButtons[i] = BallPanel.transform.Find("Viewport/Content/BallPanel").GetChild(i);
@@ -172,28 +172,28 @@ public class SkinManager : MonoBehaviour
         // The scenery cycles every 15 levels in groups of three, as RewardLevel's reward maps do:
         // 1–3 forest, 4–6 desert, 7–9 water, 10–12 box, 13, 14 and 0 city. For example, LevelID 17
         // gives 2, which is forest.
-        int RandEnvironmentID = PlayerPrefs.GetInt("LevelID") % 15;
-        if (RandEnvironmentID == 1 || RandEnvironmentID == 2 || RandEnvironmentID == 3)
+        int RemainLevel = PlayerPrefs.GetInt("LevelID") % 15;
+        if (RemainLevel == 1 || RemainLevel == 2 || RemainLevel == 3)
         {
             ChooseEnvironmentSkin(2);
         }
 
-        else if (RandEnvironmentID == 4 || RandEnvironmentID == 5 || RandEnvironmentID == 6)
+        else if (RemainLevel == 4 || RemainLevel == 5 || RemainLevel == 6)
         {
             ChooseEnvironmentSkin(1);
         }
 
-        else if (RandEnvironmentID == 7 || RandEnvironmentID == 8 || RandEnvironmentID == 9)
+        else if (RemainLevel == 7 || RemainLevel == 8 || RemainLevel == 9)
         {
             ChooseEnvironmentSkin(0);
         }
 
-        else if (RandEnvironmentID == 10 || RandEnvironmentID == 11 || RandEnvironmentID == 12)
+        else if (RemainLevel == 10 || RemainLevel == 11 || RemainLevel == 12)
         {
             ChooseEnvironmentSkin(3);
         }
 
-        else if (RandEnvironmentID == 13 || RandEnvironmentID == 14 || RandEnvironmentID == 0)
+        else if (RemainLevel == 13 || RemainLevel == 14 || RemainLevel == 0)
         {
             ChooseEnvironmentSkin(4);
         }
@@ -443,8 +443,8 @@ public class SkinManager : MonoBehaviour
     }
 
     //--- 小球模型 ---
-    GameObject[] PlayerModes = new GameObject[9];
-    GameObject PlayerFirstModes;
+    GameObject[] PlayerModels = new GameObject[9];
+    GameObject PlayerFirstModel;
     GameObject HorseModel;
     GameObject BallModel;
 
@@ -506,12 +506,12 @@ public class SkinManager : MonoBehaviour
                     // AllBallSkins must have an entry for each of these IDs.
                     if (BallID < 18)
                     {
-                        _BallCtrl.PlayerModel = PlayerFirstModes.transform;
-                        _BallCtrl._Animator = PlayerFirstModes.GetComponent<Animator>();
+                        _BallCtrl.PlayerModel = PlayerFirstModel.transform;
+                        _BallCtrl._Animator = PlayerFirstModel.GetComponent<Animator>();
 
-                        if (!PlayerFirstModes.activeSelf)
+                        if (!PlayerFirstModel.activeSelf)
                         {
-                            PlayerFirstModes.SetActive(true);
+                            PlayerFirstModel.SetActive(true);
                         }
 
                         if (HorseModel.activeSelf)
@@ -524,11 +524,11 @@ public class SkinManager : MonoBehaviour
                             BallModel.SetActive(false);
                         }
 
-                        for (int i = 0; i < PlayerModes.Length; i++)
+                        for (int i = 0; i < PlayerModels.Length; i++)
                         {
-                            if (PlayerModes[i].activeSelf)
+                            if (PlayerModels[i].activeSelf)
                             {
-                                PlayerModes[i].SetActive(false);
+                                PlayerModels[i].SetActive(false);
                             }
                         }
 
@@ -540,9 +540,9 @@ public class SkinManager : MonoBehaviour
 
                     else
                     {
-                        if (PlayerFirstModes.activeSelf)
+                        if (PlayerFirstModel.activeSelf)
                         {
-                            PlayerFirstModes.SetActive(false);
+                            PlayerFirstModel.SetActive(false);
                         }
 
                         if (HorseModel.activeSelf)
@@ -555,19 +555,19 @@ public class SkinManager : MonoBehaviour
                             BallModel.SetActive(false);
                         }
 
-                        for (int i = 0; i < PlayerModes.Length; i++)
+                        for (int i = 0; i < PlayerModels.Length; i++)
                         {
-                            if (PlayerModes[i].activeSelf)
+                            if (PlayerModels[i].activeSelf)
                             {
-                                PlayerModes[i].SetActive(false);
+                                PlayerModels[i].SetActive(false);
                             }
                         }
 
-                        // IDs 18 to 26 map to PlayerModes 0 to 8; for example, the default 21
-                        // selects PlayerModes[3].
-                        PlayerModes[BallID - 18].SetActive(true);
-                        _BallCtrl.PlayerModel = PlayerModes[BallID - 18].transform;
-                        _BallCtrl._Animator = PlayerModes[BallID - 18].GetComponent<Animator>();
+                        // IDs 18 to 26 map to PlayerModels 0 to 8; for example, the default 21
+                        // selects PlayerModels[3].
+                        PlayerModels[BallID - 18].SetActive(true);
+                        _BallCtrl.PlayerModel = PlayerModels[BallID - 18].transform;
+                        _BallCtrl._Animator = PlayerModels[BallID - 18].GetComponent<Animator>();
                     }
                 }
 
@@ -576,16 +576,16 @@ public class SkinManager : MonoBehaviour
                     _BallCtrl.PlayerModel = HorseModel.transform;
                     _BallCtrl._Animator = HorseModel.GetComponent<Animator>();
 
-                    if (PlayerFirstModes.activeSelf)
+                    if (PlayerFirstModel.activeSelf)
                     {
-                        PlayerFirstModes.SetActive(false);
+                        PlayerFirstModel.SetActive(false);
                     }
 
-                    for (int i = 0; i < PlayerModes.Length; i++)
+                    for (int i = 0; i < PlayerModels.Length; i++)
                     {
-                        if (PlayerModes[i].activeSelf)
+                        if (PlayerModels[i].activeSelf)
                         {
-                            PlayerModes[i].SetActive(false);
+                            PlayerModels[i].SetActive(false);
                         }
                     }
 
@@ -607,16 +607,16 @@ public class SkinManager : MonoBehaviour
                 // The ball model has no Animator, so BallCtrl receives null.
                 _BallCtrl._Animator = null;
 
-                if (PlayerFirstModes.activeSelf)
+                if (PlayerFirstModel.activeSelf)
                 {
-                    PlayerFirstModes.SetActive(false);
+                    PlayerFirstModel.SetActive(false);
                 }
 
-                for (int i = 0; i < PlayerModes.Length; i++)
+                for (int i = 0; i < PlayerModels.Length; i++)
                 {
-                    if (PlayerModes[i].activeSelf)
+                    if (PlayerModels[i].activeSelf)
                     {
-                        PlayerModes[i].SetActive(false);
+                        PlayerModels[i].SetActive(false);
                     }
                 }
 

@@ -7,7 +7,7 @@ public class TriggerRigidbody : MonoBehaviour
     /// <summary>
     /// Hands the listed objects over to physics from the moment of the call.
     /// </summary>
-    public void StarMove()
+    public void StartMove()
     {
         for (int i = 0; i < MoveObjects.Length; i++)
         {
