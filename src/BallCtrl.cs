@@ -306,10 +306,10 @@ public class BallCtrl : MonoBehaviour {
                 //关于马的动作的设置
                 if (PlayerPrefs.GetInt("NowBallID") == 27 && AnimName == "Die")
                 {
-                    PlayerModel.transform.Find("HorseModel").gameObject.SetActive(false);
-                    PlayerModel.transform.Find("DieModel").gameObject.SetActive(true);
-                    PlayerModel.transform.Find("DieModel").DOLocalMoveY(-0.004f, 1);
-                    PlayerModel.transform.Find("DieModel").DOScale(new Vector3(0.03f, 0.03f, 0.03f), 1).SetEase(Ease.InOutBack);
+                    PlayerModel.Find("HorseModel").gameObject.SetActive(false);
+                    PlayerModel.Find("DieModel").gameObject.SetActive(true);
+                    PlayerModel.Find("DieModel").DOLocalMoveY(-0.004f, 1);
+                    PlayerModel.Find("DieModel").DOScale(new Vector3(0.03f, 0.03f, 0.03f), 1).SetEase(Ease.InOutBack);
                     transform.Find("HorseDieEffect/Capsule").gameObject.SetActive(true);
                     transform.Find("HorseDieEffect/Capsule").localPosition = new Vector3(0, -0.158f, 0);
                     transform.Find("HorseDieEffect/Capsule").DOLocalMoveY(0.11f, 1);
@@ -317,10 +317,10 @@ public class BallCtrl : MonoBehaviour {
                 }
                 else if (PlayerPrefs.GetInt("NowBallID") == 27 && AnimName == "Stand")
                 {
-                    PlayerModel.transform.Find("HorseModel").gameObject.SetActive(true);
-                    PlayerModel.transform.Find("DieModel").gameObject.SetActive(false);
-                    PlayerModel.transform.Find("DieModel").localPosition = new Vector3(0, -0.07f, 0);
-                    PlayerModel.transform.Find("DieModel").localScale = Vector3.zero;
+                    PlayerModel.Find("HorseModel").gameObject.SetActive(true);
+                    PlayerModel.Find("DieModel").gameObject.SetActive(false);
+                    PlayerModel.Find("DieModel").localPosition = new Vector3(0, -0.07f, 0);
+                    PlayerModel.Find("DieModel").localScale = Vector3.zero;
                     transform.Find("HorseDieEffect/Capsule").gameObject.SetActive(true);
                     transform.Find("HorseDieEffect/Capsule").localPosition = new Vector3(0, -0.158f, 0);
                     transform.Find("HorseDieEffect/Capsule").DOLocalMoveY(0.11f, 1);

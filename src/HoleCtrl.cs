@@ -194,7 +194,7 @@ public class HoleCtrl : MonoBehaviour
         {
             // Moves the obstacle to the root of its hierarchy so it is no longer moved with its
             // old parent.
-            other.transform.SetParent(other.transform.root.transform);      //设置根对象管理所有的障碍物
+            other.transform.SetParent(other.transform.root);      //设置根对象管理所有的障碍物
             HolePosLess.x = MyTransform.position.x;          //吸引位置的x与 黑洞X相同  z同  y不变
             HolePosLess.z = MyTransform.position.z;          //y已经设置过不变
             //直接使用碰撞面积会让鼠硬碰硬吞  所以添加吸引虚点

@@ -158,17 +158,17 @@ public class MapCtrl : MonoBehaviour
         NewPart.transform.SetParent(transform);
         NewPart.transform.localEulerAngles = NewPartRote;
         NewPart.transform.localScale = NewPartScale;
-        NewPartPos = new Vector3(0, 0, BeforePartPosZ + NewPart.transform.Find("Length").transform.localScale.z / 2 + BeforePartLength);
+        NewPartPos = new Vector3(0, 0, BeforePartPosZ + NewPart.transform.Find("Length").localScale.z / 2 + BeforePartLength);
         NewPart.transform.position = NewPartPos;
         BeforePartPosZ = NewPart.transform.position.z;
-        BeforePartLength = NewPart.transform.Find("Length").transform.localScale.z / 2;
+        BeforePartLength = NewPart.transform.Find("Length").localScale.z / 2;
 
         if (Order == PartNumber - 1)
         {
-            NewFinishLine = Instantiate(FinishLinePrefab).gameObject;
+            NewFinishLine = Instantiate(FinishLinePrefab);
             AllBornedPart.Add(NewFinishLine);
             NewFinishLine.transform.SetParent(transform);
-            NewPartPos = new Vector3(0, 1.1f, BeforePartPosZ + NewFinishLine.transform.Find("Length").transform.localScale.z / 2 + BeforePartLength);
+            NewPartPos = new Vector3(0, 1.1f, BeforePartPosZ + NewFinishLine.transform.Find("Length").localScale.z / 2 + BeforePartLength);
             NewFinishLine.transform.position = NewPartPos;
 
             AllDistence = Mathf.Abs(Vector3.Distance(NewFinishLine.transform.position, LevelTip.transform.position));

@@ -11,10 +11,10 @@ public class NewPlayerTip : MonoBehaviour
     {
         Finger = transform.Find("Finger");
 
-        MovePos = new Vector2[transform.Find("MovePos").transform.childCount];
+        MovePos = new Vector2[transform.Find("MovePos").childCount];
         for (int i = 0; i < MovePos.Length; i++)
         {
-            MovePos[i] = transform.Find("MovePos").transform.GetChild(i).transform.localPosition;
+            MovePos[i] = transform.Find("MovePos").GetChild(i).localPosition;
         }
 
         InvokeRepeating("ChangeMovePosID", 0, 0.3f);

@@ -48,7 +48,7 @@ public class RockMove : MonoBehaviour
 
         for (int i = 0; i < BornedRocks.Length; i++)
         {
-            RockPos = BornedRocks[i].transform.position;
+            RockPos = BornedRocks[i].position;
             // A rock rises only while its world z is between 40 and 70. It stops once y reaches
             // -4.88, so rocks spawned at -7.12 climb about 2.24 units and then hold.
             if (RockPos.z < 70f)

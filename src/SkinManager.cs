@@ -38,7 +38,7 @@ public class SkinManager : MonoBehaviour
         {
             // Each button is taken by child index before LoadSkinPlayerPrefs reorders the
             // children, so array index i keeps meaning skin i.
-            AllHoleButtons[i] = HolePanel.transform.Find("Viewport/Content/HolePanel").GetChild(i);
+            AllHoleButtons[i] = HolePanel.Find("Viewport/Content/HolePanel").GetChild(i);
             AllHoleButtons[i].Find("Image").GetComponent<Image>().color = new Color32(140, 140, 140, 255);
         }
         HoleChoosedSign = AllHoleButtons[0].Find("Choose");
@@ -66,7 +66,7 @@ public class SkinManager : MonoBehaviour
         AllBallButtons = new Transform[AllBallSkins.Length + PlayerModels.Length + 2];
         for (int i = 0; i < AllBallButtons.Length; i++)
         {
-            AllBallButtons[i] = BallPanel.transform.Find("Viewport/Content/BallPanel").GetChild(i);
+            AllBallButtons[i] = BallPanel.Find("Viewport/Content/BallPanel").GetChild(i);
             AllBallButtons[i].Find("Image").GetComponent<Image>().color = new Color32(140, 140, 140, 255);
         }
         BallChoosedSign = AllBallButtons[0].Find("Choose");
@@ -421,12 +421,12 @@ public class SkinManager : MonoBehaviour
             // reset the rotation to 90° on x.
             if (HoleID == 2 || HoleID == 11 || HoleID == 13 || HoleID == 16 || HoleID == 17)
             {
-                HoleSkin.transform.GetComponent<DG.Tweening.DOTweenAnimation>().DOPlay();
+                HoleSkin.transform.GetComponent<DOTweenAnimation>().DOPlay();
             }
 
             else
             {
-                HoleSkin.transform.GetComponent<DG.Tweening.DOTweenAnimation>().DOPause();
+                HoleSkin.transform.GetComponent<DOTweenAnimation>().DOPause();
                 HoleSkin.transform.DOLocalRotate(new Vector3(90f, 0f, 0f), 0f);
 
             }
