@@ -255,7 +255,7 @@ public class Manager : MonoBehaviour
         TimeGoBack_Image();
         // Queues 5 ticks at 1 to 5 seconds, matching the 5-second bar; the fifth reaches 0 and
         // reloads.
-        for (int i = 1; i < 5 + 1;i++)
+        for (int i = 1; i <= 5; i++)
         {
             Invoke("TimeGoBack_Text", i);
         }

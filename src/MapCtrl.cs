@@ -69,7 +69,7 @@ public class MapCtrl : MonoBehaviour
         NextLevel = Manager._Manager.transform.Find("GamePanel/DistenceTip/NextLevel").GetComponent<Text>();
         ChangeLevelIDTip();
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GroundMat.Length; i++)
         {
             GroundMat[i] = transform.Find("Ground" + i.ToString()).GetComponent<MeshRenderer>().material;
         }
@@ -122,8 +122,7 @@ public class MapCtrl : MonoBehaviour
                 {
                     for (int i = 0; i < PartNumber; i++)
                     {
-                        int RandomPartID = 0;
-                        RandomPartID = PartIDs[Random.Range(0, PartIDs.Count)];
+                        int RandomPartID = PartIDs[Random.Range(0, PartIDs.Count)];
                         PlayerPrefs.SetInt("PartOrder" + i.ToString(), RandomPartID);
                         BornMap(AllPartsPrefab[RandomPartID], i);
                     }

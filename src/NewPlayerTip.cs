@@ -23,7 +23,7 @@ public class NewPlayerTip : MonoBehaviour
     private void ChangeMovePosID()
     {
         MovePosID++;
-        if (MovePosID >= 16)
+        if (MovePosID >= MovePos.Length)
             MovePosID = 0;
         FingerMove(MovePos[MovePosID]);
     }

@@ -290,8 +290,7 @@ public class SkinManager : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("FirstTime"))
         {
-            int TimeDay = 0;
-            TimeDay = System.DateTime.Now.Day - PlayerPrefs.GetInt("FirstTime");
+            int TimeDay = System.DateTime.Now.Day - PlayerPrefs.GetInt("FirstTime");
             if (TimeDay < 0)
             {
                 TimeDay += 30;
